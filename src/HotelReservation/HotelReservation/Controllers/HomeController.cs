@@ -49,7 +49,7 @@ namespace HotelReservation.Controllers
                 if (files.FileName.ToLower().Contains(".jpg") || files.FileName.ToLower().Contains(".png") || files.FileName.ToLower().Contains(".jpeg"))
                 {
 
-                    files.SaveAs(Server.MapPath("~\\Files\\" + files.FileName));
+                    files.SaveAs(Server.MapPath("~/Files/" + files.FileName));
 
                     user.ImagePath = files.FileName;
                 }
@@ -256,9 +256,9 @@ namespace HotelReservation.Controllers
                     var file = Request.Files[i];
 
                     
-                    file.SaveAs(Server.MapPath("~\\Files\\" + file.FileName));
+                    file.SaveAs(Server.MapPath("~/Files/" + file.FileName));
 
-                    u.ImagePath = Server.MapPath("~\\Files\\" + file.FileName);
+                    u.ImagePath = Server.MapPath("~/Files/" + file.FileName);
                 }
 
                 db.Tables.Add(u);
@@ -334,7 +334,7 @@ namespace HotelReservation.Controllers
                 if (files.FileName.ToLower().Contains(".jpg") || files.FileName.ToLower().Contains(".png") || files.FileName.ToLower().Contains(".jpeg"))
                 {
 
-                    files.SaveAs(Server.MapPath("~\\Files\\" + files.FileName));
+                    files.SaveAs(Server.MapPath("~/Files/" + files.FileName));
 
                     u.ImagePath = files.FileName;
                 }
