@@ -31,5 +31,29 @@ check "index while logged in leads to front" 'Location: /Home/front' "$(get inde
 get logout > /dev/null
 check "logout ends the session" 'name="password"' "$(get index)"
 
+check "signup with a picture leads to front" 'Location: /Home/front' "$(get signup -F email=s@x.com -F password=p2 -F SecretAnswer=red -F file=@pic.png)"
+check "signup stores the user" 's@x.com|p2|red|pic.png' "$(sql 'SELECT * FROM "Table"')"
+check "signup refuses a file that is no picture" 'Please upload an image as your profile pic.' "$(get signup -F email=t@x.com -F file=@a.txt)"
+check "CheckUsernameAvailibility finds stored emails only" '^truefalse$' "$(curl -s "$B/Home/CheckUsernameAvailibility?Username=s@x.com" "$B/Home/CheckUsernameAvailibility?Username=t@x.com")"
+check "checkUser finds stored emails only" '^truefalse$' "$(curl -s "$B/Home/checkUser?email=s@x.com" "$B/Home/checkUser?email=t@x.com")"
+check "getPass needs the right answer" '^"p2""Invalid Answer"$' "$(curl -s "$B/Home/getPass?email=s@x.com&ans=red" "$B/Home/getPass?email=s@x.com&ans=no")"
+check "Save leads to index" 'Location: /' "$(get Save -d '')"
+login u@x.com pw > /dev/null
+check "signup while logged in leads to front" 'Location: /Home/front' "$(get signup)"
+check "userprofile shows the user" 'value="u@x.com"' "$(get userprofile)"
+check "userprofile saves a .jpg" 'Location: /Home/front' "$(get userprofile -F email=u@x.com -F password=p3 -F SecretAnswer=blue -F 'file=@pic.png;filename=me.jpg')"
+check "userprofile updates the user" 'u@x.com|p3|blue|me.jpg' "$(sql 'SELECT * FROM "Table"')"
+check "userprofile refuses a file that is no picture" 'Please upload an image as your profile pic.' "$(get userprofile -F email=u@x.com -F file=@a.txt)"
+get adddata -d 'country=Pakistan&city=Lahore&HotelName=PC&NOOFROOMS=10&AVAILABEROOM=5' > /dev/null
+get adddata -d 'country=France&city=Paris&HotelName=Ritz&NOOFROOMS=4&AVAILABEROOM=4' > /dev/null
+check "GetHotels lists the hotels in Pakistan" '^\[{"id":1,"name":"PC"}\]$' "$(curl -s $B/Home/GetHotels)"
+check "HotelData gives the hotel's rooms" '^\[{"noOfRooms":10,"RoomsAvailable":5}\]$' "$(curl -s $B/Home/HotelData/PC)"
+check "booking allocates rooms" 'Rooms are allocated.' "$(get front/1 -d 'hotelname=PC&selectroom=2&secretnumber=c0de')"
+check "booking more rooms than are free is refused" 'Rooms are less in number then your required.' "$(get front/1 -d 'hotelname=PC&selectroom=4&secretnumber=other')"
+check "booking lowers the free rooms and stores the booking once" '^3|c0de|PC|2$' "$(sql 'SELECT RoomsAvailable, reserve.* FROM Hotel, reserve WHERE name = hotel')"
+check "checkbooking2 shows the booking" 'Hotel: PC.*Rooms: 2' "$(get checkbooking2?secretcode=c0de | tr -d '\n')"
+check "checkbooking2 refuses a wrong code" 'Wrong information.Please provide again.' "$(get checkbooking2?secretcode=none)"
+for page in forgotPassword checkbooking about contact tours; do check "$page opens" 'HTTP/1.1 200' "$(get $page)"; done
+
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]
