@@ -53,7 +53,18 @@ check "booking more rooms than are free is refused" 'Rooms are less in number th
 check "booking lowers the free rooms and stores the booking once" '^3|c0de|PC|2$' "$(sql 'SELECT RoomsAvailable, reserve.* FROM Hotel, reserve WHERE name = hotel')"
 check "checkbooking2 shows the booking" 'Hotel: PC.*Rooms: 2' "$(get checkbooking2?secretcode=c0de | tr -d '\n')"
 check "checkbooking2 refuses a wrong code" 'Wrong information.Please provide again.' "$(get checkbooking2?secretcode=none)"
-for page in forgotPassword checkbooking about contact tours; do check "$page opens" 'HTTP/1.1 200' "$(get $page)"; done
+check "adddata lists the hotel" '<td>PC</td><td>Pakistan</td><td>Lahore</td><td>10</td><td>3</td>' "$(get admin)"
+get changed -d 'hotelname=PC&editrooms=7' > /dev/null
+check "changed sets the free rooms" '^7$' "$(sql "SELECT RoomsAvailable FROM Hotel WHERE name = 'PC'")"
+check "AddRooms allocates rooms" 'Rooms are allocated.' "$(get addrooms/1 -d 'hotelname=PC&AvailableRooms=3')"
+check "AddRooms lowers the free rooms" '^4$' "$(sql "SELECT RoomsAvailable FROM Hotel WHERE name = 'PC'")"
+get UpdateData -d 'name=Ritz&country=Italy&city=Rome&noOfRooms=4&RoomsAvailable=1' > /dev/null
+check "UpdateData changes the hotel" '^Ritz|Italy|Rome|4|1$' "$(sql "SELECT * FROM Hotel WHERE name = 'Ritz'")"
+check "Edit leads to the edit page" 'Location: /Home/editpage' "$(get Edit)"
+check "Delete shows the hotel" 'Italy, Rome' "$(get Delete -d name=Ritz)"
+get DeleteConfirm -d name=Ritz > /dev/null
+check "DeleteConfirm removes the hotel" '^PC$' "$(sql 'SELECT name FROM Hotel')"
+for page in forgotPassword checkbooking about contact tours editing editpage addrooms; do check "$page opens" 'HTTP/1.1 200' "$(get $page)"; done
 
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]

@@ -173,7 +173,7 @@ namespace HotelReservation.Controllers
 
         public ActionResult Edit()
         {
-            return RedirectToAction("edit2");
+            return RedirectToAction("editpage");
         }
 
         public ActionResult editpage()
