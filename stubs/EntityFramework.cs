@@ -99,7 +99,11 @@ namespace System.Data.Entity
             return rows;
         }
 
-        public T Find(object key) => Rows().FirstOrDefault(row => Equals(DbContext.Key(typeof(T)).GetValue(row, null), key));
+        public T Find(object key)
+        {
+            var property = DbContext.Key(typeof(T));
+            return Rows().FirstOrDefault(row => Equals(property.GetValue(row, null), key));
+        }
         public T Add(T entity) { context.Change(entity, EntityState.Added); return entity; }
         public T Remove(T entity) { context.Change(entity, EntityState.Deleted); return entity; }
         public Type ElementType => typeof(T);

@@ -4,7 +4,7 @@ cd "$(dirname "$0")/.."
 dotnet build src/HotelReservation/HotelReservation -v q || exit 1
 work=$(mktemp -d) && cp -r src/HotelReservation/HotelReservation "$work/site" && rm -f "$work"/site/App_Data/*.db
 PORT=18080 setsid bash start.sh "$work/site" > "$work/log" 2>&1 &
-trap "kill -- -$!" EXIT
+trap "kill -- -$!; rm -rf $work" EXIT
 cd "$work" && printf '\x89PNG' > pic.png && echo text > a.txt
 B=http://127.0.0.1:18080
 for i in $(seq 60); do curl -sf $B/ > /dev/null && break; sleep 1; done
