@@ -38,13 +38,14 @@ namespace System.Data.Entity
                 foreach (var change in changes)
                 {
                     var type = change.Key.GetType();
-                    var names = type.GetProperties().Select(p => p.Name);
+                    var props = type.GetProperties();
+                    var names = props.Select(p => p.Name);
                     var cmd = new SqliteCommand(string.Format(
                         change.Value == EntityState.Added ? "INSERT INTO \"{0}\" ({1}) VALUES (@{2})"
                         : change.Value == EntityState.Modified ? "UPDATE \"{0}\" SET ({1}) = (@{2}) WHERE {3} = @{3}"
                         : "DELETE FROM \"{0}\" WHERE {3} = @{3}",
                         type.Name, string.Join(", ", names), string.Join(", @", names), Key(type).Name), c);
-                    foreach (var p in type.GetProperties())
+                    foreach (var p in props)
                         cmd.Parameters.AddWithValue("@" + p.Name, p.GetValue(change.Key, null) ?? DBNull.Value);
                     cmd.ExecuteNonQuery();
                 }

@@ -37,7 +37,7 @@ check "signup refuses a file that is no picture" 'Please upload an image as your
 check "CheckUsernameAvailibility finds stored emails only" '^truefalse$' "$(curl -s "$B/Home/CheckUsernameAvailibility?Username=s@x.com" "$B/Home/CheckUsernameAvailibility?Username=t@x.com")"
 check "checkUser finds stored emails only" '^truefalse$' "$(curl -s "$B/Home/checkUser?email=s@x.com" "$B/Home/checkUser?email=t@x.com")"
 check "getPass needs the right answer" '^"p2""Invalid Answer"$' "$(curl -s "$B/Home/getPass?email=s@x.com&ans=red" "$B/Home/getPass?email=s@x.com&ans=no")"
-check "Save leads to index" 'Location: /' "$(get Save -d '')"
+check "Save leads to index" 'Location: /$' "$(get Save -d '' | tr -d '\r')"
 login u@x.com pw > /dev/null
 check "signup while logged in leads to front" 'Location: /Home/front' "$(get signup)"
 check "userprofile shows the user" 'value="u@x.com"' "$(get userprofile)"
