@@ -32,7 +32,7 @@ namespace System.Data.Entity
 
         public DbEntityEntry Entry(object entity) => new DbEntityEntry { context = this, entity = entity };
 
-        public int SaveChanges()
+        public void SaveChanges()
         {
             using (var c = Open())
                 foreach (var change in changes)
@@ -49,9 +49,7 @@ namespace System.Data.Entity
                         cmd.Parameters.AddWithValue("@" + p.Name, p.GetValue(change.Key, null) ?? DBNull.Value);
                     cmd.ExecuteNonQuery();
                 }
-            int count = changes.Count;
             changes.Clear();
-            return count;
         }
 
         internal void Change(object entity, EntityState state) => changes.Add(new KeyValuePair<object, EntityState>(entity, state));
@@ -105,8 +103,8 @@ namespace System.Data.Entity
             var property = DbContext.Key(typeof(T));
             return Rows().FirstOrDefault(row => Equals(property.GetValue(row, null), key));
         }
-        public T Add(T entity) { context.Change(entity, EntityState.Added); return entity; }
-        public T Remove(T entity) { context.Change(entity, EntityState.Deleted); return entity; }
+        public void Add(T entity) => context.Change(entity, EntityState.Added);
+        public void Remove(T entity) => context.Change(entity, EntityState.Deleted);
         public Type ElementType => typeof(T);
         public Expression Expression => Rows().AsQueryable().Expression;
         public IQueryProvider Provider => Rows().AsQueryable().Provider;

@@ -21,8 +21,8 @@ login() {
 sql() { sqlite3 site/App_Data/hotel.db "$1"; }
 
 check "/ shows the login form" 'name="password"' "$(curl -s $B/)"
-check "Register redirects to Index" 'Location: /$' "$(get Register -F email=u@x.com -F password=pw -F SecretAnswer=blue -F file=@pic.png | tr -d '\r')"
-check "Register stores the user" 'u@x.com|pw|blue' "$(sql 'SELECT * FROM "Table"')"
+check "Register redirects to Index" 'Location: /$' "$(get Register -F email=u@x.com -F password=pw -F SecretAnswer=blue -F file=@pic.png -F file=@a.txt | tr -d '\r')"
+check "Register stores the user and only a picture" 'u@x.com|pw|blue|.*Files/pic.png$' "$(sql 'SELECT * FROM "Table"')"
 check "Register saves the picture in Files/" 'pic.png' "$(ls site/Files)"
 check "a wrong password is refused" 'Wrong information.Please provide again.' "$(login u@x.com bad)"
 check "admin logs in to admin" 'Location: /Home/admin' "$(login admin@admin.com admin)"
@@ -30,10 +30,11 @@ check "a user logs in to front" 'Location: /Home/front' "$(login u@x.com pw)"
 check "index while logged in leads to front" 'Location: /Home/front' "$(get index)"
 get logout > /dev/null
 check "logout ends the session" 'name="password"' "$(get index)"
+check "userprofile needs a login" 'Wrong Credentials!' "$(get userprofile)"
 
 check "signup with a picture leads to front" 'Location: /Home/front' "$(get signup -F email=s@x.com -F password=p2 -F SecretAnswer=red -F file=@pic.png)"
 check "signup stores the user" 's@x.com|p2|red|pic.png' "$(sql 'SELECT * FROM "Table"')"
-check "signup refuses a file that is no picture" 'Please upload an image as your profile pic.' "$(get signup -F email=t@x.com -F file=@a.txt)"
+check "signup refuses a file that is no picture" 'Please upload an image as your profile pic.' "$(get signup -F email=t@x.com -F 'file=@a.txt;filename=a.jpg.txt')"
 check "CheckUsernameAvailibility finds stored emails only" '^truefalse$' "$(curl -s "$B/Home/CheckUsernameAvailibility?Username=s@x.com" "$B/Home/CheckUsernameAvailibility?Username=t@x.com")"
 check "checkUser finds stored emails only" '^truefalse$' "$(curl -s "$B/Home/checkUser?email=s@x.com" "$B/Home/checkUser?email=t@x.com")"
 check "getPass needs the right answer" '^"p2""Invalid Answer"$' "$(curl -s "$B/Home/getPass?email=s@x.com&ans=red" "$B/Home/getPass?email=s@x.com&ans=no")"
@@ -43,7 +44,9 @@ check "signup while logged in leads to front" 'Location: /Home/front' "$(get sig
 check "userprofile shows the user" 'value="u@x.com"' "$(get userprofile)"
 check "userprofile saves a .jpg" 'Location: /Home/front' "$(get userprofile -F email=u@x.com -F password=p3 -F SecretAnswer=blue -F 'file=@pic.png;filename=me.jpg')"
 check "userprofile updates the user" 'u@x.com|p3|blue|me.jpg' "$(sql 'SELECT * FROM "Table"')"
-check "userprofile refuses a file that is no picture" 'Please upload an image as your profile pic.' "$(get userprofile -F email=u@x.com -F file=@a.txt)"
+check "userprofile refuses a file that is no picture" 'Please upload an image as your profile pic.' "$(get userprofile -F email=u@x.com -F 'file=@a.txt;filename=a.jpg.txt')"
+check "admin needs the admin's login" 'Location: /$' "$(get admin | tr -d '\r')"
+login admin@admin.com admin > /dev/null
 get adddata -d 'country=Pakistan&city=Lahore&HotelName=PC&NOOFROOMS=10&AVAILABEROOM=5' > /dev/null
 get adddata -d 'country=France&city=Paris&HotelName=Ritz&NOOFROOMS=4&AVAILABEROOM=4' > /dev/null
 check "GetHotels lists the hotels in Pakistan" '^\[{"id":1,"name":"PC"}\]$' "$(curl -s $B/Home/GetHotels)"

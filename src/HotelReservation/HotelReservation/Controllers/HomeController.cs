@@ -2,6 +2,7 @@ using HotelReservation.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
@@ -16,7 +17,7 @@ namespace HotelReservation.Controllers
         public ActionResult userprofile()
         {
             var id = Session["username"];
-            string username = id.ToString();
+            string username = id?.ToString();
 
             try
             {
@@ -41,17 +42,17 @@ namespace HotelReservation.Controllers
         [HttpPost]
         public ActionResult userprofile(Table user)
         {
-            if (ModelState.IsValid)
+            if (ModelState.IsValid && user.email == (string)Session["username"])
             {
                 var files = Request.Files[0];
                 ViewData["Error"] = "Please upload an image as your profile pic. ";
 
-                if (files.FileName.ToLower().Contains(".jpg") || files.FileName.ToLower().Contains(".png") || files.FileName.ToLower().Contains(".jpeg"))
+                if (files.FileName.ToLower().EndsWith(".jpg") || files.FileName.ToLower().EndsWith(".png") || files.FileName.ToLower().EndsWith(".jpeg"))
                 {
 
-                    files.SaveAs(Server.MapPath("~/Files/" + files.FileName));
+                    files.SaveAs(Server.MapPath("~/Files/" + Path.GetFileName(files.FileName)));
 
-                    user.ImagePath = files.FileName;
+                    user.ImagePath = Path.GetFileName(files.FileName);
                 }
                 else
                 {
@@ -95,6 +96,7 @@ namespace HotelReservation.Controllers
 
            if(username.Equals("admin@admin.com") && pass.Equals("admin"))
            {
+               Session["admin"] = true;
                return RedirectToAction("admin");
            }
            else if (user != null)
@@ -167,6 +169,7 @@ namespace HotelReservation.Controllers
         public ActionResult logout()
         {
             Session.Remove("username");
+            Session.Remove("admin");
             
                 return RedirectToAction("index");
         }
@@ -190,6 +193,7 @@ namespace HotelReservation.Controllers
 
         public ActionResult UpdateData(Hotel u)
         {
+            if (Session["admin"] == null) return RedirectToAction("index");
            
             hd.Entry(u).State = EntityState.Modified;
             hd.SaveChanges();
@@ -208,6 +212,7 @@ namespace HotelReservation.Controllers
         [HttpPost]
         public ActionResult DeleteConfirm(string name)
         {
+            if (Session["admin"] == null) return RedirectToAction("index");
             Hotel hot = hd.Hotels.Find(name);
             hd.Hotels.Remove(hot);
             hd.SaveChanges();
@@ -254,11 +259,12 @@ namespace HotelReservation.Controllers
                 for (int i = 0; i < Request.Files.Count; i++)
                 {
                     var file = Request.Files[i];
+                    if (!new[] { ".jpg", ".png", ".jpeg" }.Contains(Path.GetExtension(file.FileName).ToLower())) continue;
 
                     
-                    file.SaveAs(Server.MapPath("~/Files/" + file.FileName));
+                    file.SaveAs(Server.MapPath("~/Files/" + Path.GetFileName(file.FileName)));
 
-                    u.ImagePath = Server.MapPath("~/Files/" + file.FileName);
+                    u.ImagePath = Server.MapPath("~/Files/" + Path.GetFileName(file.FileName));
                 }
 
                 db.Tables.Add(u);
@@ -314,6 +320,7 @@ namespace HotelReservation.Controllers
 
         public ActionResult admin()
         {
+            if (Session["admin"] == null) return RedirectToAction("index");
 
             return View(hd.Hotels.ToList());
         }
@@ -331,12 +338,12 @@ namespace HotelReservation.Controllers
                 var files = Request.Files[0];
                 ViewData["Error"] = "Please upload an image as your profile pic. ";
 
-                if (files.FileName.ToLower().Contains(".jpg") || files.FileName.ToLower().Contains(".png") || files.FileName.ToLower().Contains(".jpeg"))
+                if (files.FileName.ToLower().EndsWith(".jpg") || files.FileName.ToLower().EndsWith(".png") || files.FileName.ToLower().EndsWith(".jpeg"))
                 {
 
-                    files.SaveAs(Server.MapPath("~/Files/" + files.FileName));
+                    files.SaveAs(Server.MapPath("~/Files/" + Path.GetFileName(files.FileName)));
 
-                    u.ImagePath = files.FileName;
+                    u.ImagePath = Path.GetFileName(files.FileName);
                 }
                 else
                 {
@@ -366,6 +373,7 @@ namespace HotelReservation.Controllers
         [HttpPost]
         public ActionResult AddRooms(int id)
         {
+            if (Session["admin"] == null) return RedirectToAction("index");
             string availablerooms = Request["AvailableRooms"];
             string hotelName = Request["hotelname"];
             int a = int.Parse(availablerooms);
@@ -422,6 +430,7 @@ namespace HotelReservation.Controllers
 
         public ActionResult adddata()
         {
+            if (Session["admin"] == null) return RedirectToAction("index");
             ViewBag.Message = null;
             string country = Request["country"];
             string city = Request["city"];
@@ -453,6 +462,7 @@ namespace HotelReservation.Controllers
 
         public ActionResult changed()
         {
+            if (Session["admin"] == null) return RedirectToAction("index");
             string hotelname = Request["hotelname"];
             string s = Request["editrooms"];
             int a = int.Parse(s);
