@@ -129,29 +129,29 @@ namespace HotelReservation.Controllers
 
          public JsonResult GetHotels(String id)
          {
-             List<selection> abc = new List<selection>();
+             List<selection> hotels = new List<selection>();
              var find = hd.Hotels.Where(model => model.country.Equals("Pakistan"));
              foreach (var item in find)
              {
-                 abc.Add(new selection(1, item.name));
+                 hotels.Add(new selection(1, item.name));
              }
 
-             return Json(abc, JsonRequestBehavior.AllowGet);
+             return Json(hotels, JsonRequestBehavior.AllowGet);
 
 
 
          }
         public JsonResult HotelData(String id)
         {
-            List<HotelData> abc = new List<HotelData>();
+            List<HotelData> data = new List<HotelData>();
             IQueryable<Hotel> find = hd.Hotels.Where(model => model.name.Equals(id));
             foreach (var item in find)
             {
-                abc.Add(new HotelData(item.noOfRooms, item.RoomsAvailable));
+                data.Add(new HotelData(item.noOfRooms, item.RoomsAvailable));
             }
 
 
-            return Json(abc, JsonRequestBehavior.AllowGet);
+            return Json(data, JsonRequestBehavior.AllowGet);
 
 
 
@@ -397,13 +397,13 @@ namespace HotelReservation.Controllers
 
         public ActionResult checkbooking2()
         {
-            string ab = Request["secretcode"];
+            string code = Request["secretcode"];
 
-            reserve abc = re.reserves.Where(model => model.secretcode.Equals(ab)).FirstOrDefault();
-            if (abc != null)
+            reserve booking = re.reserves.Where(model => model.secretcode.Equals(code)).FirstOrDefault();
+            if (booking != null)
             {
 
-                return View(abc);
+                return View(booking);
             }
             else
             {
@@ -483,7 +483,7 @@ namespace HotelReservation.Controllers
         {
            string hotelname = Request["hotelname"];
             string s = Request["selectroom"];
-            string u = Request["secretnumber"];
+            string code = Request["secretnumber"];
 
             int a = int.Parse(s);
             var x = hd.Hotels.Where(model => model.name.Equals(hotelname));
@@ -500,15 +500,15 @@ namespace HotelReservation.Controllers
                     ViewBag.Message = "Rooms are allocated.";
                     ViewBag.Message2 = "12";
 
-                    reserve y = new reserve();
-                    y.secretcode = u;
-                    y.hotel = hotelname;
-                    y.rooms = a;
+                    reserve booking = new reserve();
+                    booking.secretcode = code;
+                    booking.hotel = hotelname;
+                    booking.rooms = a;
 
 
 
 
-                    re.reserves.Add(y);
+                    re.reserves.Add(booking);
                     re.SaveChanges();
 
                 }
