@@ -16,8 +16,7 @@ namespace HotelReservation.Controllers
         ReservedEntities re = new ReservedEntities();
         public ActionResult userprofile()
         {
-            var id = Session["username"];
-            string username = id?.ToString();
+            string username = Session["username"]?.ToString();
 
             try
             {
@@ -286,7 +285,7 @@ namespace HotelReservation.Controllers
         {
             String em = Request["email"];
             String an = Request["ans"];
-            Models.Table find = db.Tables.Find(em);
+            Table find = db.Tables.Find(em);
             if (find != null && an.Equals(find.SecretAnswer))
                 return Json(find.password, JsonRequestBehavior.AllowGet);
             else
@@ -302,7 +301,7 @@ namespace HotelReservation.Controllers
         {
             String em = Request["email"];
 
-            Models.Table find = db.Tables.Find(em);
+            Table find = db.Tables.Find(em);
             if (find == null)
                 return Json(false, JsonRequestBehavior.AllowGet);
             return Json(true, JsonRequestBehavior.AllowGet);
