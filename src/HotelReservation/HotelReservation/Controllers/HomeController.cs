@@ -11,6 +11,15 @@ namespace HotelReservation.Controllers
 {
     public class HomeController : Controller
     {
+        // admin actions lead to the login page without the admin's login
+        class AdminAttribute : ActionFilterAttribute
+        {
+            public override void OnActionExecuting(ActionExecutingContext filterContext)
+            {
+                if (filterContext.HttpContext.Session["admin"] == null) filterContext.Result = new RedirectResult("~/");
+            }
+        }
+
         userdataEntities4 db = new userdataEntities4();
         HotelDataEntities hd = new HotelDataEntities();
         ReservedEntities re = new ReservedEntities();
@@ -190,9 +199,9 @@ namespace HotelReservation.Controllers
         }
 
 
+        [Admin]
         public ActionResult UpdateData(Hotel u)
         {
-            if (Session["admin"] == null) return RedirectToAction("index");
            
             hd.Entry(u).State = EntityState.Modified;
             hd.SaveChanges();
@@ -209,9 +218,9 @@ namespace HotelReservation.Controllers
             return View(hd.Hotels.Find(name));
         }
         [HttpPost]
+        [Admin]
         public ActionResult DeleteConfirm(string name)
         {
-            if (Session["admin"] == null) return RedirectToAction("index");
             Hotel hot = hd.Hotels.Find(name);
             hd.Hotels.Remove(hot);
             hd.SaveChanges();
@@ -317,9 +326,9 @@ namespace HotelReservation.Controllers
             return View();
         }
 
+        [Admin]
         public ActionResult admin()
         {
-            if (Session["admin"] == null) return RedirectToAction("index");
 
             return View(hd.Hotels.ToList());
         }
@@ -370,9 +379,9 @@ namespace HotelReservation.Controllers
 
 
         [HttpPost]
+        [Admin]
         public ActionResult AddRooms(int id)
         {
-            if (Session["admin"] == null) return RedirectToAction("index");
             string availablerooms = Request["AvailableRooms"];
             string hotelName = Request["hotelname"];
             int a = int.Parse(availablerooms);
@@ -427,9 +436,9 @@ namespace HotelReservation.Controllers
         }
 
 
+        [Admin]
         public ActionResult adddata()
         {
-            if (Session["admin"] == null) return RedirectToAction("index");
             ViewBag.Message = null;
             string country = Request["country"];
             string city = Request["city"];
@@ -459,9 +468,9 @@ namespace HotelReservation.Controllers
             return View();
         }
 
+        [Admin]
         public ActionResult changed()
         {
-            if (Session["admin"] == null) return RedirectToAction("index");
             string hotelname = Request["hotelname"];
             string s = Request["editrooms"];
             int a = int.Parse(s);
